@@ -63,7 +63,7 @@ namespace DP40_FirmUpdater
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.CancelButton = this.Btn_No;
-            this.ClientSize = new System.Drawing.Size(402, 108);
+            this.ClientSize = new System.Drawing.Size(402, 140);
             this.ControlBox = false;
             this.Controls.Add(this.Btn_No);
             this.Controls.Add(this.Btn_Yes);
@@ -72,7 +72,7 @@ namespace DP40_FirmUpdater
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "YseNoDialog";
-            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Confirmation";
             this.ResumeLayout(false);
 
