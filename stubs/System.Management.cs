@@ -3,7 +3,6 @@
 // It evaluates "SELECT * FROM <class> WHERE <property> LIKE "<pattern>"" over the instances kept as
 // files: one file an instance under $WMI_REPOSITORY/<class>/ (default: the temp folder's wmi/),
 // "Name=Value" a line. The device stand-in (dp40_sim.py) registers its port there.
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
