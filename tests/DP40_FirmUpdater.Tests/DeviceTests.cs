@@ -13,7 +13,7 @@ namespace DP40_FirmUpdater.Tests
     {
         private readonly string m_wmi_folder = Path.Combine(Path.GetTempPath(), "dp40_tests_" + Guid.NewGuid().ToString("N"));
 
-        private readonly List<Simulator> m_simulators = new List<Simulator>();
+        private Simulator m_simulator;
 
         public DeviceTests()
         {
@@ -22,7 +22,7 @@ namespace DP40_FirmUpdater.Tests
 
         public void Dispose()
         {
-            m_simulators.ForEach(simulator => simulator.Dispose());
+            m_simulator.Dispose();
             Directory.Delete(m_wmi_folder, true);
         }
 
@@ -139,9 +139,8 @@ namespace DP40_FirmUpdater.Tests
 
         private Simulator Start(params string[] options)
         {
-            var simulator = new Simulator(options);
-            m_simulators.Add(simulator);
-            return simulator;
+            m_simulator = new Simulator(options);
+            return m_simulator;
         }
 
         private static Instrument OpenInstrument()
