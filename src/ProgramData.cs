@@ -13,7 +13,7 @@ namespace DP40_FirmUpdater
 
         public ProgramData()
         {
-            BinaryData = ToBinary(Properties.Resources._9c3n);
+            BinaryData = ToBinary(Properties.Resources.Firmware);
             Checksum = CalculateChecksum(BinaryData);
         }
 
