@@ -48,12 +48,12 @@ namespace DP40_FirmUpdater
             else
             {
                 RemoteMode = true;
-                if (!GetInformation(out var com, out var firm_ver, out var serial))
+                if (!GetInformation(out var is_dp40, out var firm_ver, out var serial))
                 {
                     return false;
                 }
 
-                Dp40 = com;
+                Dp40 = is_dp40;
                 FirmwareVersion = firm_ver;
                 SerialNo = serial;
             }
