@@ -8,7 +8,7 @@ using Xunit;
 
 namespace DP40_FirmUpdater.Tests
 {
-    /// <summary>The jobs through the program's own classes, against the device stand-in (stubs/dp40_sim.py).</summary>
+    /// <summary>The program's own classes against the device stand-in (stubs/dp40_sim.py).</summary>
     public class DeviceTests : IDisposable
     {
         private readonly string m_wmi_folder = Path.Combine(Path.GetTempPath(), "dp40_tests_" + Guid.NewGuid().ToString("N"));
@@ -27,7 +27,7 @@ namespace DP40_FirmUpdater.Tests
         }
 
         [Fact]
-        public void Job1_FindsTheInstrumentAndOpensItsPort()
+        public void FindsTheInstrumentAndOpensItsPort()
         {
             var port_name = Start().PortName;
             Assert.Equal(new[] { port_name }, InstrumentSerialPort.SearchInstrumnets());
@@ -39,7 +39,7 @@ namespace DP40_FirmUpdater.Tests
         }
 
         [Fact]
-        public void Job2_ConnectReadsSerialNoAndVersion()
+        public void ConnectReadsSerialNoAndVersion()
         {
             Start("--serial", "12345678", "--version", "Ver.1.01.0002");
             using (var instrument = OpenInstrument())
@@ -53,7 +53,7 @@ namespace DP40_FirmUpdater.Tests
         }
 
         [Fact]
-        public void Job2_ConnectToTheBootLoaderGivesBootMode()
+        public void ConnectToTheBootLoaderGivesBootMode()
         {
             Start("--boot");
             using (var instrument = OpenInstrument())
@@ -65,7 +65,7 @@ namespace DP40_FirmUpdater.Tests
         }
 
         [Fact]
-        public void Job2_AnotherVariationIsNotDp40()
+        public void AnotherVariationIsNotDp40()
         {
             Start("--variation", "00200");
             using (var instrument = OpenInstrument())
@@ -76,7 +76,7 @@ namespace DP40_FirmUpdater.Tests
         }
 
         [Fact]
-        public void Job3_UpdatesTheFirmwareThroughTheBootLoader()
+        public void UpdatesTheFirmwareThroughTheBootLoader()
         {
             var simulator = Start();
             using (var instrument = OpenInstrument())
@@ -99,7 +99,7 @@ namespace DP40_FirmUpdater.Tests
         }
 
         [Fact]
-        public void Job3_BatteryPowerIsReported()
+        public void BatteryPowerIsReported()
         {
             Start("--battery");
             using (var instrument = OpenInstrument())
@@ -111,7 +111,7 @@ namespace DP40_FirmUpdater.Tests
         }
 
         [Fact]
-        public void Job3_UpdateModeIsRefusedWithoutTheJigCommand()
+        public void UpdateModeIsRefusedWithoutTheJigCommand()
         {
             var simulator = Start();
             using (var serial_port = new InstrumentSerialPort(InstrumentSerialPort.SearchInstrumnets().Single()))
@@ -126,7 +126,7 @@ namespace DP40_FirmUpdater.Tests
         }
 
         [Fact]
-        public void Job4_DisconnectLeavesRemoteMode()
+        public void DisconnectLeavesRemoteMode()
         {
             var simulator = Start();
             using (var instrument = OpenInstrument())
